@@ -90,13 +90,14 @@ namespace WorldMapEditorPlugin
       m_cDockingManager.HideAllContents();
       m_cDockingManager.ShowAllContents();      
 
-      // The window bounds and the docking layout are stored under keys built from ToString().
+      // The window bounds and the docking layout are stored under keys built from Name, which
+      // stays the same when the title shows a map.
       // These keys must match the ones written in WorldMapEditor_Closing.
-      if ( NWN2ToolsetPreferences.Instance.Windows.ContainsGenericWindowPref(ToString()) )
-        Bounds = (Rectangle)NWN2ToolsetPreferences.Instance.Windows.GetGenericWindowPref( ToString() );
+      if ( NWN2ToolsetPreferences.Instance.Windows.ContainsGenericWindowPref(Name) )
+        Bounds = (Rectangle)NWN2ToolsetPreferences.Instance.Windows.GetGenericWindowPref( Name );
 
-      if ( NWN2ToolsetPreferences.Instance.Windows.ContainsGenericWindowPref( ToString() + m_cDockingManager.ToString() ) )
-        m_cDockingManager.LoadConfigFromArray( NWN2ToolsetPreferences.Instance.Windows.GetGenericWindowPref( ToString() + m_cDockingManager.ToString() ) as byte[] );
+      if ( NWN2ToolsetPreferences.Instance.Windows.ContainsGenericWindowPref( Name + m_cDockingManager.ToString() ) )
+        m_cDockingManager.LoadConfigFromArray( NWN2ToolsetPreferences.Instance.Windows.GetGenericWindowPref( Name + m_cDockingManager.ToString() ) as byte[] );
 
       // The saved bounds may come from a different monitor setup, so the window is pulled back
       // onto a visible screen.
@@ -537,8 +538,8 @@ namespace WorldMapEditorPlugin
         else if ( result == DialogResult.Cancel )
           e.Cancel = true;
       }
-      NWN2ToolsetPreferences.Instance.Windows.SetGenericWindowPref( ToString(), Bounds );
-      NWN2ToolsetPreferences.Instance.Windows.SetGenericWindowPref( ToString() + m_cDockingManager.ToString(), m_cDockingManager.SaveConfigToArray() );
+      NWN2ToolsetPreferences.Instance.Windows.SetGenericWindowPref( Name, Bounds );
+      NWN2ToolsetPreferences.Instance.Windows.SetGenericWindowPref( Name + m_cDockingManager.ToString(), m_cDockingManager.SaveConfigToArray() );
     }
     #region CTor / Dtor
     /// <summary>
