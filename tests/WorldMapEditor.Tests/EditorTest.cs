@@ -62,7 +62,7 @@ namespace WorldMapEditorTests
     /// </summary>
     protected static void Raise( Control cControl, string sEvent, EventArgs e )
     {
-      typeof( Control ).GetMethod( "On" + sEvent, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null ).Invoke( cControl, new object[] { e } );
+      cControl.GetType().GetMethod( "On" + sEvent, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null ).Invoke( cControl, new object[] { e } );
     }
     protected void Mouse( string sEvent, int x, int y )
     {
