@@ -36,12 +36,6 @@ namespace OEIShared.UI.ImageLoader
         Marshal.Copy( cImage.Data, y * cImage.Stride, cData.Scan0 + y * cData.Stride, Math.Min( cImage.Stride, cData.Stride ) );
       cBitmap.UnlockBits( cData );
 
-      // Pfim keeps a TGA's rows in the file's order, which is bottom row first unless its header
-      // says otherwise.
-      Targa cTarga = cImage as Targa;
-      if ( ( cTarga != null ) && ( cTarga.Header.Orientation == TargaHeader.TargaOrientation.BottomLeft ) )
-        cBitmap.RotateFlip( RotateFlipType.RotateNoneFlipY );
-
       // Mono draws a 24-bit bitmap black on a window, so the picture is handed on as a 32-bit copy.
       using ( cBitmap )
         return new Bitmap( cBitmap );
