@@ -3,7 +3,6 @@
 // which has no campaign open here.
 using System;
 using System.Collections;
-using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
