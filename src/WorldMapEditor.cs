@@ -262,22 +262,25 @@ namespace WorldMapEditorPlugin
           // one.
           if (File.Exists(tga))
           {
-              StreamReader sr = new StreamReader(tga);
-              bitmap = SpecialBitmapLoader.LoadImageFromStream(sr.BaseStream);
-              sr.Close();
+              using ( StreamReader sr = new StreamReader(tga) )
+                bitmap = SpecialBitmapLoader.LoadImageFromStream(sr.BaseStream);
           }
           if ( File.Exists( dds ) )
           {
-              StreamReader sr = new StreamReader(dds);
-              bitmap = SpecialBitmapLoader.LoadImageFromStream(sr.BaseStream);
-              sr.Close();
+              if ( bitmap != null )
+                bitmap.Dispose();
+              using ( StreamReader sr = new StreamReader(dds) )
+                bitmap = SpecialBitmapLoader.LoadImageFromStream(sr.BaseStream);
           }
       }
 
       // If no image could be found, the previous image stays in the picture box.
       if (bitmap != null)
       {
+              Image cOldImage = pictureBox.Image;
               pictureBox.Image = bitmap;
+              if ( cOldImage != null )
+                cOldImage.Dispose();
       }
       pictureBox.SizeMode = PictureBoxSizeMode.AutoSize;
     }
@@ -447,17 +450,17 @@ namespace WorldMapEditorPlugin
         {
           e.Graphics.DrawImage( cPoint.DisplayBitmap, cPoint.Location.X - cPoint.DisplayBitmap.Width / 2, cPoint.Location.Y - cPoint.DisplayBitmap.Height / 2, cPoint.DisplayBitmap.Width, cPoint.DisplayBitmap.Height );
           if ( cPoint.Selected )
-            e.Graphics.DrawRectangle( new Pen( Brushes.Yellow, 1 ), cPoint.Location.X - cPoint.DisplayBitmap.Width / 2, cPoint.Location.Y - cPoint.DisplayBitmap.Height / 2, cPoint.DisplayBitmap.Width, cPoint.DisplayBitmap.Height );
+            e.Graphics.DrawRectangle( Pens.Yellow, cPoint.Location.X - cPoint.DisplayBitmap.Width / 2, cPoint.Location.Y - cPoint.DisplayBitmap.Height / 2, cPoint.DisplayBitmap.Width, cPoint.DisplayBitmap.Height );
           else
-            e.Graphics.DrawRectangle( new Pen( Brushes.Black, 1 ), cPoint.Location.X - cPoint.DisplayBitmap.Width / 2, cPoint.Location.Y - cPoint.DisplayBitmap.Height / 2, cPoint.DisplayBitmap.Width, cPoint.DisplayBitmap.Height );
+            e.Graphics.DrawRectangle( Pens.Black, cPoint.Location.X - cPoint.DisplayBitmap.Width / 2, cPoint.Location.Y - cPoint.DisplayBitmap.Height / 2, cPoint.DisplayBitmap.Width, cPoint.DisplayBitmap.Height );
         }
         else
         {
           if( cPoint.Selected )
-            e.Graphics.DrawRectangle( new Pen( Brushes.Yellow, 1 ), cPoint.Location.X - 5, cPoint.Location.Y - 5, 10, 10 );
+            e.Graphics.DrawRectangle( Pens.Yellow, cPoint.Location.X - 5, cPoint.Location.Y - 5, 10, 10 );
           else
-            e.Graphics.DrawRectangle( new Pen( Brushes.Beige, 1 ), cPoint.Location.X - 5, cPoint.Location.Y - 5, 10, 10 );
-          e.Graphics.DrawRectangle( new Pen( Brushes.Black, 1 ), cPoint.Location.X - 4, cPoint.Location.Y - 4, 8, 8 );
+            e.Graphics.DrawRectangle( Pens.Beige, cPoint.Location.X - 5, cPoint.Location.Y - 5, 10, 10 );
+          e.Graphics.DrawRectangle( Pens.Black, cPoint.Location.X - 4, cPoint.Location.Y - 4, 8, 8 );
         }
       }
     }
