@@ -64,7 +64,7 @@ namespace WorldMapEditorPlugin
     private System.ComponentModel.IContainer components;
 
     private NWN2WorldMapPointCollection m_cSelectedPoints = new NWN2WorldMapPointCollection();
-    private Point MouseDelta = new Point( 0, 0 );
+    private Point LastMousePosition = new Point( 0, 0 );
     private bool MouseDrag = false;
     private void WorldMapEditor_Load( object sender, EventArgs e )
     {
@@ -373,8 +373,8 @@ namespace WorldMapEditorPlugin
       string sFilter = "World Map File (*.wmp)|*.wmp";
       cSaveFile.Filter = sFilter;
 
-      NWN2Toolset.NWN2.Data.Campaign.NWN2Campaign p = NWN2Toolset.NWN2.Data.Campaign.NWN2CampaignManager.Instance.ActiveCampaign;
-      cSaveFile.InitialDirectory = p != null ? p.Repository.DirectoryName : Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.Personal ), "Neverwinter Nights 2\\Campaigns" );      
+      NWN2Toolset.NWN2.Data.Campaign.NWN2Campaign cCampaign = NWN2Toolset.NWN2.Data.Campaign.NWN2CampaignManager.Instance.ActiveCampaign;
+      cSaveFile.InitialDirectory = cCampaign != null ? cCampaign.Repository.DirectoryName : Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.Personal ), "Neverwinter Nights 2\\Campaigns" );      
             
       if ( cSaveFile.ShowDialog() == DialogResult.OK )
         SaveWorldMap( cSaveFile.FileName );
@@ -471,8 +471,8 @@ namespace WorldMapEditorPlugin
         // Each move shifts the selected points by the step since the previous move, not by the
         // total since the press. For example, with the last position at (100,50) and the mouse now
         // at (103,48), every selected point moves by (3,-2).
-        int x = e.X - MouseDelta.X;
-        int y = e.Y - MouseDelta.Y;
+        int x = e.X - LastMousePosition.X;
+        int y = e.Y - LastMousePosition.Y;
         // Dragging moves the points held in m_cSelectedPoints, which treeList_SelectedIndexChanged
         // fills from the list selection. A click therefore drags only the markers that end up
         // selected in the list.
@@ -483,10 +483,10 @@ namespace WorldMapEditorPlugin
         propertyGrid.Refresh();
         pictureBox.Refresh();
       }
-      // MouseDelta is refreshed on every move, even when no drag is active, so at the next
+      // LastMousePosition is refreshed on every move, even when no drag is active, so at the next
       // MouseDown it already holds the press position and the first drag step is the movement
       // since then, not since the last drag ended.
-      MouseDelta = new Point( e.X, e.Y );
+      LastMousePosition = new Point( e.X, e.Y );
     }
     private void pictureBox_MouseUp( object sender, MouseEventArgs e )
     {
