@@ -83,9 +83,9 @@ namespace WorldMapEditorPlugin
       // Both dock widths are set before any saved layout is loaded, so they only serve as defaults
       // when no layout has been stored yet.
       m_cRightDock = m_cDockingManager.AddContentWithState( cGridContent, State.DockRight );
-      ( m_cRightDock.ParentZone as Control ).Width = 250;
+      m_cRightDock.ParentZone.Width = 250;
       m_cLeftDock = m_cDockingManager.AddContentWithState( cListContent, State.DockLeft );
-      ( m_cLeftDock.ParentZone as Control ).Width = 100;
+      m_cLeftDock.ParentZone.Width = 100;
 
       m_cDockingManager.HideAllContents();
       m_cDockingManager.ShowAllContents();      
@@ -318,8 +318,7 @@ namespace WorldMapEditorPlugin
     private void menuOpen_Click( object sender, EventArgs e )
     {
       OpenFileDialog dlg = new OpenFileDialog();
-      string sFilter = "World Map File (*.wmp)|*.wmp";
-      dlg.Filter = sFilter;
+      dlg.Filter = "World Map File (*.wmp)|*.wmp";
 
       if ( dlg.ShowDialog() == DialogResult.OK )
         LoadWorldMap( dlg.FileName );
@@ -370,8 +369,7 @@ namespace WorldMapEditorPlugin
       if ( m_cWorldMap == null )
         return;
 
-      string sFilter = "World Map File (*.wmp)|*.wmp";
-      cSaveFile.Filter = sFilter;
+      cSaveFile.Filter = "World Map File (*.wmp)|*.wmp";
 
       NWN2Toolset.NWN2.Data.Campaign.NWN2Campaign cCampaign = NWN2Toolset.NWN2.Data.Campaign.NWN2CampaignManager.Instance.ActiveCampaign;
       cSaveFile.InitialDirectory = cCampaign != null ? cCampaign.Repository.DirectoryName : Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.Personal ), "Neverwinter Nights 2\\Campaigns" );      
